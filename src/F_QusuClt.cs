@@ -8,7 +8,7 @@ namespace F_QusuClt
     /// In a ComImport interface, member order fixes the vtable slots, so members must not be
     /// reordered, inserted or removed. The DispId values must match the ones the control publishes.
     /// </summary>
-    [ComImport, Guid("6515E8C2-4B23-40C1-9AC7-C142D93DA490"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("6515E8C2-4B23-40C1-9AC7-C142D93DA490"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface ICommon
     {
         [DispId(100)]
@@ -54,7 +54,7 @@ namespace F_QusuClt
         string RepConnectString { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x99)] get; [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x99)] [param: In, MarshalAs(UnmanagedType.BStr)] set; }
     }
 
-    [ComImport, Guid("13E84813-FBD3-4A74-920D-6CC1C3069FC9"), TypeLibType((short) 0x1040)]
+    [ComImport, Guid("13E84813-FBD3-4A74-920D-6CC1C3069FC9"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface IQusuActiveX : ICommon
     {
         /// <summary>

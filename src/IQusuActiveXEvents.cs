@@ -9,7 +9,7 @@ namespace F_QusuClt
     /// The control's event dispinterface. Its IID is the one whose bytes the provider's Init hands
     /// to FindConnectionPoint, and the methods stand in the order of IQusuActiveXEvents_SinkHelper.
     /// </summary>
-    [ComImport, Guid("91903BD5-AB9C-4D9F-B125-0BCB3543C025"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType((short) 0x1010)]
+    [ComImport, Guid("91903BD5-AB9C-4D9F-B125-0BCB3543C025"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDispatchable)]
     public interface IQusuActiveXEvents
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
@@ -58,7 +58,7 @@ namespace F_QusuClt
     /// The events that callers attach to. ComEventInterface names the provider that the runtime
     /// creates over the control to serve them.
     /// </summary>
-    [ComEventInterface(typeof(IQusuActiveXEvents), typeof(IQusuActiveXEvents_EventProvider)), ComVisible(false), TypeLibType((short) 0x10)]
+    [ComEventInterface(typeof(IQusuActiveXEvents), typeof(IQusuActiveXEvents_EventProvider)), ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
     public interface IQusuActiveXEvents_Event
     {
         event IQusuActiveXEvents_OnActivateEventHandler OnActivate;
