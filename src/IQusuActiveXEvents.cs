@@ -90,8 +90,7 @@ namespace F_QusuClt
         /// </summary>
         ~IQusuActiveXEvents_EventProvider()
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint != null)
@@ -109,7 +108,7 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
     }

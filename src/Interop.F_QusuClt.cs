@@ -143,10 +143,9 @@ namespace F_QusuClt
 
         public void add_OnActivate(IQusuActiveXEvents_OnActivateEventHandler a)
         {
-            object obj2;
             // Every add_ and remove_ method locks this instance, so another subscriber never sees
             // the connection point and sink list half built or half released.
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -168,14 +167,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnActivate(IQusuActiveXEvents_OnActivateEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 // A null list means no handler is attached, either before the first add or after
@@ -212,7 +210,7 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
@@ -222,8 +220,7 @@ namespace F_QusuClt
         /// </summary>
         public void add_OnClick(IQusuActiveXEvents_OnClickEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -239,14 +236,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnClick(IQusuActiveXEvents_OnClickEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -272,14 +268,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnCreate(IQusuActiveXEvents_OnCreateEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -295,14 +290,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnCreate(IQusuActiveXEvents_OnCreateEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -328,14 +322,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -351,14 +344,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -384,14 +376,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -407,14 +398,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -440,14 +430,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -463,14 +452,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -496,14 +484,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -519,14 +506,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -552,14 +538,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void add_OnPaint(IQusuActiveXEvents_OnPaintEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint == null)
@@ -575,14 +560,13 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
         public void remove_OnPaint(IQusuActiveXEvents_OnPaintEventHandler a)
         {
-            object obj2;
-            Monitor.Enter(obj2 = this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_aEventSinkHelpers != null)
@@ -608,7 +592,7 @@ namespace F_QusuClt
             }
             finally
             {
-                Monitor.Exit(obj2);
+                Monitor.Exit(this);
             }
         }
 
