@@ -137,7 +137,7 @@ namespace F_QusuClt
             Guid guid = new Guid(new byte[] { 0xd5, 0x3b, 0x90, 0x91, 0x9c, 0xab, 0x9f, 0x4d, 0xb1, 0x25, 0x0b, 0xcb, 
                 0x35, 0x43, 0xc0, 0x25 });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint) point;
+            this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
