@@ -141,7 +141,7 @@ namespace F_QusuClt
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
-        public void add_OnActivate(IQusuActiveXEvents_OnActivateEventHandler a)
+        public void add_OnActivate(IQusuActiveXEvents_OnActivateEventHandler handler)
         {
             // Every add_ and remove_ method locks this instance, so another subscriber never sees
             // the connection point and sink list half built or half released.
@@ -162,7 +162,7 @@ namespace F_QusuClt
                 // there is nothing to undo.
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnActivateDelegate = a;
+                data.m_OnActivateDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -171,7 +171,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnActivate(IQusuActiveXEvents_OnActivateEventHandler a)
+        public void remove_OnActivate(IQusuActiveXEvents_OnActivateEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -190,7 +190,7 @@ namespace F_QusuClt
                         // delegate equal to the one it added. Only the first matching sink is
                         // removed, and a handler that was never added matches nothing and is
                         // ignored.
-                        if ((helper.m_OnActivateDelegate != null) && helper.m_OnActivateDelegate.Equals(a))
+                        if ((helper.m_OnActivateDelegate != null) && helper.m_OnActivateDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -218,7 +218,7 @@ namespace F_QusuClt
         /// Same steps as add_OnActivate. Only the delegate field set on the sink differs, and the
         /// same holds for each add_ and remove_ pair below.
         /// </summary>
-        public void add_OnClick(IQusuActiveXEvents_OnClickEventHandler a)
+        public void add_OnClick(IQusuActiveXEvents_OnClickEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -231,7 +231,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnClickDelegate = a;
+                data.m_OnClickDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -240,7 +240,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnClick(IQusuActiveXEvents_OnClickEventHandler a)
+        public void remove_OnClick(IQusuActiveXEvents_OnClickEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -251,7 +251,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnClickDelegate != null) && helper.m_OnClickDelegate.Equals(a))
+                        if ((helper.m_OnClickDelegate != null) && helper.m_OnClickDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -272,7 +272,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnCreate(IQusuActiveXEvents_OnCreateEventHandler a)
+        public void add_OnCreate(IQusuActiveXEvents_OnCreateEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -285,7 +285,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnCreateDelegate = a;
+                data.m_OnCreateDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -294,7 +294,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnCreate(IQusuActiveXEvents_OnCreateEventHandler a)
+        public void remove_OnCreate(IQusuActiveXEvents_OnCreateEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -305,7 +305,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnCreateDelegate != null) && helper.m_OnCreateDelegate.Equals(a))
+                        if ((helper.m_OnCreateDelegate != null) && helper.m_OnCreateDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -326,7 +326,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler a)
+        public void add_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -339,7 +339,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnDblClickDelegate = a;
+                data.m_OnDblClickDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -348,7 +348,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler a)
+        public void remove_OnDblClick(IQusuActiveXEvents_OnDblClickEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -359,7 +359,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnDblClickDelegate != null) && helper.m_OnDblClickDelegate.Equals(a))
+                        if ((helper.m_OnDblClickDelegate != null) && helper.m_OnDblClickDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -380,7 +380,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler a)
+        public void add_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -393,7 +393,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnDestroyDelegate = a;
+                data.m_OnDestroyDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -402,7 +402,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler a)
+        public void remove_OnDestroy(IQusuActiveXEvents_OnDestroyEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -413,7 +413,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnDestroyDelegate != null) && helper.m_OnDestroyDelegate.Equals(a))
+                        if ((helper.m_OnDestroyDelegate != null) && helper.m_OnDestroyDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -434,7 +434,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler a)
+        public void add_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -447,7 +447,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnDeactivateDelegate = a;
+                data.m_OnDeactivateDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -456,7 +456,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler a)
+        public void remove_OnDeactivate(IQusuActiveXEvents_OnDeactivateEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -467,7 +467,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnDeactivateDelegate != null) && helper.m_OnDeactivateDelegate.Equals(a))
+                        if ((helper.m_OnDeactivateDelegate != null) && helper.m_OnDeactivateDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -488,7 +488,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler a)
+        public void add_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -501,7 +501,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnKeyPressDelegate = a;
+                data.m_OnKeyPressDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -510,7 +510,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler a)
+        public void remove_OnKeyPress(IQusuActiveXEvents_OnKeyPressEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -521,7 +521,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnKeyPressDelegate != null) && helper.m_OnKeyPressDelegate.Equals(a))
+                        if ((helper.m_OnKeyPressDelegate != null) && helper.m_OnKeyPressDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
@@ -542,7 +542,7 @@ namespace F_QusuClt
             }
         }
 
-        public void add_OnPaint(IQusuActiveXEvents_OnPaintEventHandler a)
+        public void add_OnPaint(IQusuActiveXEvents_OnPaintEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -555,7 +555,7 @@ namespace F_QusuClt
                 int pdwCookie = 0;
                 this.m_ConnectionPoint.Advise(data, out pdwCookie);
                 data.m_dwCookie = pdwCookie;
-                data.m_OnPaintDelegate = a;
+                data.m_OnPaintDelegate = handler;
                 this.m_aEventSinkHelpers.Add(data);
             }
             finally
@@ -564,7 +564,7 @@ namespace F_QusuClt
             }
         }
 
-        public void remove_OnPaint(IQusuActiveXEvents_OnPaintEventHandler a)
+        public void remove_OnPaint(IQusuActiveXEvents_OnPaintEventHandler handler)
         {
             Monitor.Enter(this);
             try
@@ -575,7 +575,7 @@ namespace F_QusuClt
                     for (int i = 0; i < num; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
-                        if ((helper.m_OnPaintDelegate != null) && helper.m_OnPaintDelegate.Equals(a))
+                        if ((helper.m_OnPaintDelegate != null) && helper.m_OnPaintDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
