@@ -95,8 +95,8 @@ namespace F_QusuClt
             {
                 if (this.m_ConnectionPoint != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);

@@ -156,14 +156,14 @@ namespace F_QusuClt
                 }
                 // One new sink per handler. Adding the same delegate twice makes two registrations
                 // with two cookies, and each needs its own remove_ call.
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
                 // Advise comes before Add, so if Advise throws, the sink never enters the list and
                 // there is nothing to undo.
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnActivateDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnActivateDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -182,8 +182,8 @@ namespace F_QusuClt
                 {
                     // The count is read once. It stays valid because the loop breaks right after
                     // the single RemoveAt.
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         // Delegate Equals compares target and method, so the caller must pass a
@@ -194,10 +194,10 @@ namespace F_QusuClt
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            // num is the count before removal, so num <= 1 means the removed sink
+                            // count is read before removal, so count <= 1 means the removed sink
                             // was the last one. The connection point is released and both fields
                             // are nulled, so the next add runs Init again.
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -227,12 +227,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnClickDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnClickDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -247,15 +247,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnClickDelegate != null) && helper.m_OnClickDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -281,12 +281,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnCreateDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnCreateDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -301,15 +301,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnCreateDelegate != null) && helper.m_OnCreateDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -335,12 +335,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnDblClickDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnDblClickDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -355,15 +355,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnDblClickDelegate != null) && helper.m_OnDblClickDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -389,12 +389,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnDestroyDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnDestroyDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -409,15 +409,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnDestroyDelegate != null) && helper.m_OnDestroyDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -443,12 +443,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnDeactivateDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnDeactivateDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -463,15 +463,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnDeactivateDelegate != null) && helper.m_OnDeactivateDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -497,12 +497,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnKeyPressDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnKeyPressDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -517,15 +517,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnKeyPressDelegate != null) && helper.m_OnKeyPressDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
@@ -551,12 +551,12 @@ namespace F_QusuClt
                 {
                     this.Init();
                 }
-                IQusuActiveXEvents_SinkHelper data = new IQusuActiveXEvents_SinkHelper();
+                IQusuActiveXEvents_SinkHelper helper = new IQusuActiveXEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(data, out pdwCookie);
-                data.m_dwCookie = pdwCookie;
-                data.m_OnPaintDelegate = handler;
-                this.m_aEventSinkHelpers.Add(data);
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_OnPaintDelegate = handler;
+                this.m_aEventSinkHelpers.Add(helper);
             }
             finally
             {
@@ -571,15 +571,15 @@ namespace F_QusuClt
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         IQusuActiveXEvents_SinkHelper helper = (IQusuActiveXEvents_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_OnPaintDelegate != null) && helper.m_OnPaintDelegate.Equals(handler))
                         {
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
