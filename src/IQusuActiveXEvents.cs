@@ -25,7 +25,7 @@ namespace F_QusuClt
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void OnDeactivate();
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-        void OnKeyPress([In, Out] ref short a);
+        void OnKeyPress([In, Out] ref short key);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void OnPaint();
     }
@@ -49,7 +49,7 @@ namespace F_QusuClt
     public delegate void IQusuActiveXEvents_OnDeactivateEventHandler();
 
     [ComVisible(false)]
-    public delegate void IQusuActiveXEvents_OnKeyPressEventHandler(ref short a);
+    public delegate void IQusuActiveXEvents_OnKeyPressEventHandler(ref short key);
 
     [ComVisible(false)]
     public delegate void IQusuActiveXEvents_OnPaintEventHandler();

@@ -77,14 +77,14 @@ namespace F_QusuClt
         }
 
         /// <summary>
-        /// a is passed by reference, so a handler can change the key code and the changed value
+        /// key is passed by reference, so a handler can change the key code and the changed value
         /// goes back to the caller.
         /// </summary>
-        public void OnKeyPress(ref short a)
+        public void OnKeyPress(ref short key)
         {
             if (this.m_OnKeyPressDelegate != null)
             {
-                this.m_OnKeyPressDelegate(ref a);
+                this.m_OnKeyPressDelegate(ref key);
             }
         }
 
@@ -598,12 +598,12 @@ namespace F_QusuClt
 
         /// <summary>
         /// Only stores the container. No connection point is requested until the first handler is
-        /// added. The cast throws InvalidCastException if a does not expose
+        /// added. The cast throws InvalidCastException if control does not expose
         /// IConnectionPointContainer.
         /// </summary>
-        public IQusuActiveXEvents_EventProvider(object a)
+        public IQusuActiveXEvents_EventProvider(object control)
         {
-            this.m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) a;
+            this.m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) control;
         }
 
         public void Dispose()
